@@ -1,0 +1,87 @@
+using Pelrovio.Core;
+using Pelrovio.Core.Helpers;
+using Pelrovio.Core.Model;
+using Pelrovio.Harvest.Model;
+using Pelrovio.Harvest.Static;
+using Pelrovio.Harvest.Extensions;
+using MapWinGIS;
+using System.Linq;
+
+namespace Pelrovio.Harvest.Layers
+{
+    public class HarvestBindingLayer : HarvestLayerBase<HarvestBinding>
+    {
+        public HarvestBindingLayer(Shapefile sf, int handle) : base(sf, CustomLayerType.HarvestBinding, handle){ }
+
+        /// <summary>
+        /// Returns null when the shape could not be added; ExclusionId -1 marks a unit binding.
+        /// </summary>
+        public HarvestBinding AddBinding(Shape shape, int unitId)
+        {
+            int index = AddShape(shape);
+            HarvestBinding result = null;
+            if (index != -1)
+            {
+                result = new HarvestBinding(_shapefile, index)
+                {
+                    HarvestUnitId = unitId,
+                    BindingType = HarvestUnitType.Binding,
+                    ExclusionId = -1
+                };
+            }
+            return result;
+        }
+
+        public HarvestBinding AddExclusionBinding(Shape shape, int unitId, int exlusionId)
+        {
+            int index = AddShape(shape);
+            HarvestBinding result = null;
+            if (index != -1)
+            {
+                result = new HarvestBinding(_shapefile, index)
+                {
+                    HarvestUnitId = unitId,
+                    BindingType = HarvestUnitType.Exclusion,
+                    ExclusionId = exlusionId
+                };
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Finds the object a binding belongs to: the unit for unit bindings and the parent
+        /// exclusion for exclusion bindings. Returns false if no binding has this index or its type
+        /// is neither.
+        /// </summary>
+        public bool GetParentObject(int shapeIndex, out MapWinGIS.Shapefile parentShapefile, out int parentIndex, out int layerHandle)
+        {
+            parentShapefile = null;
+            parentIndex = -1;
+            layerHandle = -1;
+            HarvestBinding binding = this.FirstOrDefault(b => b.ShapeIndex == shapeIndex);
+            if (binding != null)
+            {
+                switch (binding.BindingType)
+                {
+                    case HarvestUnitType.Binding:
+                        parentShapefile = ((CustomLayerBase)HarvestLayers.Units).Shapefile;
+                        layerHandle = ((CustomLayerBase)HarvestLayers.Units).LayerHandle;
+                        parentIndex = binding.GetParentUnit().ShapeIndex;
+                        break;
+                    case HarvestUnitType.Exclusion:
+                        parentShapefile = HarvestLayers.Bindings.Shapefile;
+                        layerHandle = HarvestLayers.Bindings.LayerHandle;
+                        parentIndex = binding.GetParentExclusion().ShapeIndex;
+                        break;
+                    default:
+                        return false;
+                }
+                return true;
+            }
+            else
+            {
+                return false;
+            }
+        }
+    }
+}
