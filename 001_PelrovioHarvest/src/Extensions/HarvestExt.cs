@@ -44,7 +44,7 @@ namespace Pelrovio.Harvest.Extensions
 		{
 			// Only the unit's own tie line; tie lines of its exclusions carry other binding types.
 			return HarvestLayers.Bindings.FirstOrDefault(b => b.HarvestUnitId == unit.UnitId
-				&& b.BindingType == HarvestUnitType.Unit);
+				&& b.BindingType == HarvestUnitType.Units);
 		}
 		public static HarvestBinding GetBinding(this HarvestExclusion exclusion)
 		{

@@ -23,7 +23,7 @@ namespace Pelrovio.Harvest.Helpers
 			Extents ext = unit.GetExtents();
 			
 			// For block scope, the block has to be included in the bounding box
-			if (scope == Core.PrintArea.Block) {
+			if (scope == Core.PrintArea.UnitAndBlock) {
 
 				Extents blockExtents = GetBlockExtents(map, unit.SubCompany, unit.Block);
 
@@ -46,7 +46,7 @@ namespace Pelrovio.Harvest.Helpers
 		{
 			// Null when the layer is missing, any field is missing, or any cell cannot be cast to
 			// int.
-			var sf = map.GetShapefileByLayerName("Выдела");
+			var sf = map.ShapefileByLayerName("Выдела");
 			if (sf == null) { return null; }
 
 			int subC = sf.Table.FieldIndexByName[HarvestUnit.FieldNameByType(HarvestUnitField.SubCompany)];
@@ -86,8 +86,8 @@ namespace Pelrovio.Harvest.Helpers
 			try {
 				var sf = map.ShapefileByLayerName("Выдела");
 				if (sf != null) {
-					int subC = sf.Table.FieldIndexByName[Database.StandField.FieldNameByType(Database.StandFieldType.STDSEC)];
-					int blck = sf.Table.FieldIndexByName[Database.StandField.FieldNameByType(Database.StandFieldType.Q)];
+					int subC = sf.Table.FieldIndexByName[Database.StandField.FieldNameByType(Database.StandFieldType.SubCompany)];
+					int blck = sf.Table.FieldIndexByName[Database.StandField.FieldNameByType(Database.StandFieldType.Block)];
 
 					if (subC == -1 || blck == -1) { return false; }
 
@@ -146,8 +146,8 @@ namespace Pelrovio.Harvest.Helpers
 						i = u;
 					}
 				if (sf != null) {
-					int subC = sf.Table.FieldIndexByName[Database.StandField.FieldNameByType(Database.StandFieldType.STDSEC)];
-					int blck = sf.Table.FieldIndexByName[Database.StandField.FieldNameByType(Database.StandFieldType.Q)];
+					int subC = sf.Table.FieldIndexByName[Database.StandField.FieldNameByType(Database.StandFieldType.SubCompany)];
+					int blck = sf.Table.FieldIndexByName[Database.StandField.FieldNameByType(Database.StandFieldType.Block)];
 
 					if (subC == -1 || blck == -1) { return false; }
 

@@ -11,7 +11,7 @@ namespace Pelrovio.Harvest.Layers
 {
     public class HarvestBindingLayer : HarvestLayerBase<HarvestBinding>
     {
-        public HarvestBindingLayer(Shapefile sf, int handle) : base(sf, CustomLayerType.HarvestBinding, handle){ }
+        public HarvestBindingLayer(Shapefile sf, int handle) : base(sf, CustomLayerType.HarvestBindings, handle){ }
 
         /// <summary>
         /// Returns null when the shape could not be added; ExclusionId -1 marks a unit binding.
@@ -25,7 +25,7 @@ namespace Pelrovio.Harvest.Layers
                 result = new HarvestBinding(_shapefile, index)
                 {
                     HarvestUnitId = unitId,
-                    BindingType = HarvestUnitType.Binding,
+                    BindingType = HarvestUnitType.Units,
                     ExclusionId = -1
                 };
             }
@@ -41,7 +41,7 @@ namespace Pelrovio.Harvest.Layers
                 result = new HarvestBinding(_shapefile, index)
                 {
                     HarvestUnitId = unitId,
-                    BindingType = HarvestUnitType.Exclusion,
+                    BindingType = HarvestUnitType.Exclusions,
                     ExclusionId = exlusionId
                 };
             }
@@ -63,14 +63,14 @@ namespace Pelrovio.Harvest.Layers
             {
                 switch (binding.BindingType)
                 {
-                    case HarvestUnitType.Binding:
+                    case HarvestUnitType.Units:
                         parentShapefile = ((CustomLayerBase)HarvestLayers.Units).Shapefile;
                         layerHandle = ((CustomLayerBase)HarvestLayers.Units).LayerHandle;
                         parentIndex = binding.GetParentUnit().ShapeIndex;
                         break;
-                    case HarvestUnitType.Exclusion:
-                        parentShapefile = HarvestLayers.Bindings.Shapefile;
-                        layerHandle = HarvestLayers.Bindings.LayerHandle;
+                    case HarvestUnitType.Exclusions:
+                        parentShapefile = HarvestLayers.Exclusions.Shapefile;
+                        layerHandle = HarvestLayers.Exclusions.LayerHandle;
                         parentIndex = binding.GetParentExclusion().ShapeIndex;
                         break;
                     default:

@@ -10,7 +10,7 @@ namespace Pelrovio.Harvest.Layers
 {
     public class HarvestExclusionLayer : CustomLayer<HarvestExclusion>
     {
-        public HarvestExclusionLayer(Shapefile sf, int handle) : base(sf, CustomLayerType.HarvestExclusion, handle) { }
+        public HarvestExclusionLayer(Shapefile sf, int handle) : base(sf, CustomLayerType.HarvestExclusions, handle) { }
 
         public HarvestExclusion AddExclusion(Shape shape, int unitId, double magnetAngle, PolygonInput inputType)
         {

@@ -17,7 +17,7 @@ namespace Pelrovio.Harvest.Layers
 	public class HarvestLayer : HarvestLayerBase<HarvestUnit>
 	{
 		#region Constructors -----------------------------
-		public HarvestLayer(Shapefile sf, int handle) : base(sf, CustomLayerType.Sqr, handle)
+		public HarvestLayer(Shapefile sf, int handle) : base(sf, CustomLayerType.HarvestUnits, handle)
 		{
 		}
 		#endregion Constructors

@@ -1,6 +1,7 @@
 using Pelrovio.Core;
 using Pelrovio.Core.Helpers;
 using Pelrovio.Core.Model;
+using Pelrovio.Harvest.Extensions;
 using Pelrovio.Harvest.Interfaces;
 using Pelrovio.Harvest.Layers;
 using Pelrovio.Harvest.Model;

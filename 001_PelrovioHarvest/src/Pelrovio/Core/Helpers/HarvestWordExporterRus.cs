@@ -173,10 +173,10 @@ namespace Pelrovio.Core.Helpers
                     double x = 0, y = 0;
                     // Coordinates are written only when the point is read and converted from
                     // Google Mercator to WGS84; otherwise cells 6 and 7 stay empty.
-                    if (editShape.get_PointXY(i, ref x, ref y) && Projections.GoogleMercatorToWgs84.Transform(ref x, ref y))
+                    if (editShape.get_PointXY(i, out x, out y) && Projections.GoogleMercatorToWgs84.Transform(ref x, ref y))
                     {
-                        row.Cells[6].Range.Text = DegreeHelper.FormatAngle(x, AngleFormat.DEGREE, true);
-                        row.Cells[7].Range.Text = DegreeHelper.FormatAngle(y, AngleFormat.DEGREE, true);
+                        row.Cells[6].Range.Text = DegreeHelper.FormatAngle(x, AngleFormat.Degrees, true);
+                        row.Cells[7].Range.Text = DegreeHelper.FormatAngle(y, AngleFormat.Degrees, true);
                     }
                     SetFontsAndAlignment(row);
                 }
