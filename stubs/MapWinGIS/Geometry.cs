@@ -64,6 +64,20 @@ namespace MapWinGIS
             return x >= xMin && x <= xMax && y >= yMin && y <= yMax;
         }
 
+        /// <summary>
+        /// Bounding box of the points; an empty box when there are none.
+        /// </summary>
+        internal static Extents Of(IList<Point> points)
+        {
+            var ext = new ExtentsClass();
+            if (points.Count > 0)
+            {
+                ext.SetBounds(points.Min(p => p.x), points.Min(p => p.y), 0, points.Max(p => p.x), points.Max(p => p.y), 0);
+            }
+
+            return ext;
+        }
+
         internal Envelope ToEnvelope()
         {
             return new Envelope(xMin, xMax, yMin, yMax);
@@ -100,16 +114,7 @@ namespace MapWinGIS
         /// </summary>
         public Extents Extents
         {
-            get
-            {
-                var ext = new ExtentsClass();
-                if (_points.Count > 0)
-                {
-                    ext.SetBounds(_points.Min(p => p.x), _points.Min(p => p.y), 0, _points.Max(p => p.x), _points.Max(p => p.y), 0);
-                }
-
-                return ext;
-            }
+            get { return MapWinGIS.Extents.Of(_points); }
         }
 
         /// <summary>

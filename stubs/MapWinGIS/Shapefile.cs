@@ -87,17 +87,7 @@ namespace MapWinGIS
         /// </summary>
         public Extents Extents
         {
-            get
-            {
-                var ext = new ExtentsClass();
-                var points = _records.SelectMany(r => r.Shape.Points).ToList();
-                if (points.Count > 0)
-                {
-                    ext.SetBounds(points.Min(p => p.x), points.Min(p => p.y), 0, points.Max(p => p.x), points.Max(p => p.y), 0);
-                }
-
-                return ext;
-            }
+            get { return MapWinGIS.Extents.Of(_records.SelectMany(r => r.Shape.Points).ToList()); }
         }
 
         /// <summary>
