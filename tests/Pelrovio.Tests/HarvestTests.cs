@@ -118,7 +118,7 @@ namespace Pelrovio.Tests
             Assert.True(new UnitComparer(HarvestUnitField.Block).Equals(_unit, _secondUnit));
             Assert.False(new UnitComparer(HarvestUnitField.UnitNumber).Equals(_unit, _secondUnit));
             Assert.False(new UnitComparer(HarvestUnitField.InputType).Equals(_unit, _unit));
-            Assert.Equal(_unit.Company, new UnitComparer(HarvestUnitField.Block).GetHashCode(_unit));
+            Assert.Single(HarvestUnits.Distinct(new UnitComparer(HarvestUnitField.Block)));
         }
 
         [Fact]

@@ -36,12 +36,19 @@ namespace Pelrovio.Harvest.Model
         }
 
         /// <summary>
-        /// Hashes by Company for every field choice, so equal units always share a hash, though
-        /// unequal units often collide.
+        /// Hashes by the field that Equals compares, so equal units always share a hash.
         /// </summary>
         public int GetHashCode(HarvestUnit obj)
         {
-            return obj.Company;
+            switch (_field)
+            {
+                case HarvestUnitField.SubCompany: return obj.SubCompany;
+                case HarvestUnitField.Block: return obj.Block;
+                case HarvestUnitField.UnitNumber: return obj.UnitNumber;
+                case HarvestUnitField.CreationDate: return obj.CreationDate.GetHashCode();
+                case HarvestUnitField.CutDate: return obj.DateCut.GetHashCode();
+                default: return obj.Company;
+            }
         }
     }
 }
