@@ -175,8 +175,8 @@ namespace Pelrovio.Core.Helpers
                     // Google Mercator to WGS84; otherwise cells 6 and 7 stay empty.
                     if (editShape.get_PointXY(i, out x, out y) && Projections.GoogleMercatorToWgs84.Transform(ref x, ref y))
                     {
-                        row.Cells[6].Range.Text = DegreeHelper.FormatAngle(x, AngleFormat.Degrees, true);
-                        row.Cells[7].Range.Text = DegreeHelper.FormatAngle(y, AngleFormat.Degrees, true);
+                        row.Cells[6].Range.Text = DegreeHelper.FormatAngle(x, AngleFormat.DegreesWithDecimals, true);
+                        row.Cells[7].Range.Text = DegreeHelper.FormatAngle(y, AngleFormat.DegreesWithDecimals, true);
                     }
                     SetFontsAndAlignment(row);
                 }
