@@ -23,6 +23,7 @@ namespace Pelrovio.Tests
             table.Columns.Add("Площадь", typeof(double));
             table.Rows.Add("1", 2.5);
             table.Rows.Add("2а", 10.0);
+            table.Rows.Add("урочище \"Бор\"", 1.0);
 
             var folder = Directory.CreateDirectory(Path.Combine(TestEnvironment.Home, "csv")).FullName;
             var current = Environment.CurrentDirectory;
@@ -38,7 +39,7 @@ namespace Pelrovio.Tests
 
             var bytes = File.ReadAllBytes(Path.Combine(folder, "excel.csv"));
             Assert.Equal(new byte[] { 0xFF, 0xFE }, bytes.Take(2));
-            Assert.Equal(new[] { "\"Номер\",\"Площадь\"", "\"1\",\"2,5\"", "\"2а\",\"10\"" },
+            Assert.Equal(new[] { "\"Номер\",\"Площадь\"", "\"1\",\"2,5\"", "\"2а\",\"10\"", "\"урочище \"\"Бор\"\"\",\"1\"" },
                 File.ReadAllLines(Path.Combine(folder, "excel.csv"), Encoding.Unicode));
         }
 
@@ -66,8 +67,9 @@ namespace Pelrovio.Tests
         [Fact]
         public void FileDialogsGiveTheChosenNameOrNothing()
         {
+            // A bare file name is saved in the folder the dialog was opened for.
             var chosen = Path.Combine(TestEnvironment.Home, "карта.shp");
-            Assert.Equal(chosen, Choose(chosen, "Save", () => FileUtils.GetSaveFileNameShapefile(TestEnvironment.Home)));
+            Assert.Equal(chosen, Choose("карта.shp", "Save", () => FileUtils.GetSaveFileNameShapefile(TestEnvironment.Home)));
             Assert.Equal(string.Empty, Choose(null, "Save", FileUtils.GetSaveFileNameExcel));
 
             File.WriteAllText(chosen, "");
@@ -82,6 +84,7 @@ namespace Pelrovio.Tests
             Assert.EndsWith(".shp", name);
             var created = Path.ChangeExtension(name, ".tmp");
             Assert.True(File.Exists(created));
+            File.WriteAllText(name, "");
 
             var other = Path.Combine(Path.GetTempPath(), "pelrovio-" + Guid.NewGuid().ToString("N") + ".dbf");
             File.WriteAllText(other, "");
@@ -90,6 +93,7 @@ namespace Pelrovio.Tests
 
             TempFilesTracker.DeleteAll();
             Assert.False(File.Exists(created));
+            Assert.False(File.Exists(name));
             Assert.False(File.Exists(other));
         }
 
@@ -110,6 +114,7 @@ namespace Pelrovio.Tests
 
         /// <summary>
         /// Answers the dialog the call opens: types the name and presses the button, or cancels.
+        /// A box the dialog raises to refuse the name is closed, and the dialog with it.
         /// </summary>
         private static string Choose(string fileName, string button, Func<string> show)
         {
@@ -118,13 +123,12 @@ namespace Pelrovio.Tests
             {
                 timer.Tick += (s, e) =>
                 {
-                    var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+                    var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
                     if (dialog == null)
                     {
                         return;
                     }
 
-                    timer.Stop();
                     if (fileName == null)
                     {
                         dialog.Close();
@@ -133,7 +137,9 @@ namespace Pelrovio.Tests
 
                     var controls = dialog.Controls.Cast<Control>().ToList();
                     controls.Where(c => c.GetType() == typeof(ComboBox)).Last().Text = fileName;
-                    controls.OfType<Button>().First(b => b.Text == button).PerformClick();
+                    fileName = null;
+                    // Pressed after this tick, so that a box the dialog raises does not stop the timer.
+                    dialog.BeginInvoke((Action)controls.OfType<Button>().First(b => b.Text == button).PerformClick);
                 };
                 timer.Start();
                 result = show();

@@ -12,11 +12,12 @@ namespace Pelrovio.Core.Helpers
         private const string FILTER_SHAPEFILE = "Файлы ESRI Shapefile|*.shp";
         private const string FILTER_EXCEL = "Excel Files|*.xls;*.xlsx;*.xlsm";
 
-        public static string GetSaveFileName(string filter)
+        public static string GetSaveFileName(string filter, string initDirectory = "")
         {
             using (SaveFileDialog dialog = new SaveFileDialog())
             {
                 dialog.Filter = filter;
+                dialog.InitialDirectory = initDirectory;
                 dialog.DefaultExt = "";
                 // The dialog asks before an existing file is replaced, so callers need not ask
                 // again.
@@ -51,7 +52,7 @@ namespace Pelrovio.Core.Helpers
 
         public static string GetSaveFileNameShapefile(string folderName)
         {
-            return GetSaveFileName(FILTER_SHAPEFILE);
+            return GetSaveFileName(FILTER_SHAPEFILE, folderName);
         }
 
         /// <summary>

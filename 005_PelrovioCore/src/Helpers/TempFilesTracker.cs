@@ -38,12 +38,13 @@ namespace Pelrovio.Core.Helpers
 
         public static string GetTempFilename(string extensionWithDot)
         {
-            // GetTempFileName creates an empty .tmp file. That file is registered for deletion,
-            // but the returned name has a different extension and is not registered, so it may
-            // survive DeleteAll.
+            // GetTempFileName creates an empty .tmp file. That file and the returned name, which
+            // has a different extension, are both registered for deletion.
             var filename = Path.GetTempFileName();
             Register(filename);
-            return Path.ChangeExtension(filename, extensionWithDot);
+            filename = Path.ChangeExtension(filename, extensionWithDot);
+            Register(filename);
+            return filename;
         }
 
         public static void Register(string name)
