@@ -40,8 +40,8 @@ namespace Pelrovio.ThemeMaps
         public ThemeMapType Type
         {
             // Simple only when every query has the same set of fields as its neighbour and that
-            // set has at most four fields; any change between neighbours makes it Complex. Index 0
-            // is read in any case, so the list must not be empty.
+            // set has at most four fields; any change between neighbours makes it Complex. An
+            // empty list is Simple.
             get
             {
                 if (ThemeMapQueries.Count == 1 && ThemeMapQueries[0].Type != ThemeMapQuery.QueryType.Complex)
@@ -55,7 +55,7 @@ namespace Pelrovio.ThemeMaps
                         return ThemeMapType.Complex;
                 }
 
-                return ThemeMapQueries[0].Type == ThemeMapQuery.QueryType.Complex ? ThemeMapType.Complex : ThemeMapType.Simple;
+                return ThemeMapQueries.Count > 0 && ThemeMapQueries[0].Type == ThemeMapQuery.QueryType.Complex ? ThemeMapType.Complex : ThemeMapType.Simple;
             }
         }
 
@@ -83,7 +83,7 @@ namespace Pelrovio.ThemeMaps
                         return ThemeMapType.Complex;
                 }
 
-                return ThemeMapQueries[0].Type == ThemeMapQuery.QueryType.Complex ? ThemeMapType.Complex : ThemeMapType.Simple;
+                return ThemeMapQueries.Count > 0 && ThemeMapQueries[0].Type == ThemeMapQuery.QueryType.Complex ? ThemeMapType.Complex : ThemeMapType.Simple;
             }
 
 
@@ -99,8 +99,8 @@ namespace Pelrovio.ThemeMaps
                 object s = null;
                 int[] selectedShapes = null;
                 // Tolerance 0 with INTERSECTION picks shapes touching the current extents. If the
-                // call returns false, selectedShapes stays null, every rule is used with no view
-                // filter, and none is added to ThemeMapQueries.
+                // call returns false, selectedShapes stays null and every rule is used with no view
+                // filter, so every rule is added to ThemeMapQueries.
                 if (shp.SelectShapes(map.Extents as MapWinGIS.Extents, 0, MapWinGIS.SelectMode.INTERSECTION, ref s))
                 { 
                     selectedShapes = s as int[];
@@ -125,6 +125,10 @@ namespace Pelrovio.ThemeMaps
                         }
                         if (found)
                             continue;
+                    }
+                    else
+                    {
+                        ThemeMapQueries.Add(tmap[i]);
                     }
                     var qqqStrings = tmap[i].SplitQuery;
                     // Each rule opens a fresh last entry in every existing group, so its text and

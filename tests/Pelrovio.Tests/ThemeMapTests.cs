@@ -52,6 +52,7 @@ namespace Pelrovio.Tests
             map.ThemeMapQueries.Add(Rule("[B]=1", 3, 3));
             Assert.Equal(ThemeMap.ThemeMapType.Complex, map.Type);
             Assert.Equal(ThemeMap.ThemeMapType.Complex, new ThemeMap { ThemeMapQueries = { five } }.Type);
+            Assert.Equal(ThemeMap.ThemeMapType.Simple, new ThemeMap().Type);
         }
 
         [Fact]
@@ -95,7 +96,15 @@ namespace Pelrovio.Tests
             var groups = new ThemeMap.Groups(map, themeMap);
 
             Assert.Equal(" >5", groups.Single().Values.Single().Text);
-            Assert.Empty(groups.ThemeMapQueries);
+            themeMap.ThemeMapQueries.Add(Rule("[B]=1", 300, 3, 0));
+            Assert.Equal(ThemeMap.ThemeMapType.Complex, new ThemeMap.Groups(map, themeMap).GetThemeMapType());
+
+            // In view, but no rule colours a shape there: no groups and no rules.
+            var inView = Maps.NewMap(0, 0, 30, 30);
+            var elsewhere = new ThemeMap { LayerHandle = inView.AddLayer(sf, "Выдела"), ThemeMapQueries = { Rule("[A]>5", 100, 1, 7) } };
+            groups = new ThemeMap.Groups(inView, elsewhere);
+            Assert.Empty(groups);
+            Assert.Equal(ThemeMap.ThemeMapType.Simple, groups.GetThemeMapType());
         }
 
         /// <summary>
