@@ -58,11 +58,14 @@ namespace Pelrovio.Utilities
         {
             get
             {
-                // Each call creates a new bitmap and Graphics at 100 dpi, and the caller owns
-                // both.
-                var image = new Bitmap(1, 1);
-                image.SetResolution(100, 100);
-                return Graphics.FromImage(image);
+                // Each call creates a new Graphics at 100 dpi on one shared bitmap; the caller
+                // owns the Graphics.
+                if (bmp100 == null)
+                {
+                    bmp100 = new Bitmap(1, 1);
+                    bmp100.SetResolution(100, 100);
+                }
+                return Graphics.FromImage(bmp100);
             }
         }
 
@@ -287,6 +290,7 @@ namespace Pelrovio.Utilities
         #region Private fields
 
         private static readonly Bitmap bmp = new Bitmap(1, 1);
+        private static Bitmap bmp100;
         private static Graphics g;
 
         #endregion
