@@ -30,6 +30,8 @@ namespace Pelrovio.Tests
         {
             // Minutes rounding up to 60 are carried into degrees.
             Assert.Equal("11° 00'", DegreeHelper.FormatAngle(10.9999, AngleFormat.Minutes));
+            // Seconds round to hundredths before they are split.
+            Assert.Equal("10° 30' 45,00\"", DegreeHelper.FormatAngle(10.5 + 44.996 / 3600, AngleFormat.SecondsWithDecimals));
             // Angles are wrapped into [-180, 180] unless told not to.
             Assert.Equal("-170°", DegreeHelper.FormatAngle(190, AngleFormat.Degrees));
             Assert.Equal("190°", DegreeHelper.FormatAngle(190, AngleFormat.Degrees, false));

@@ -29,6 +29,7 @@ namespace Pelrovio.Tests
             AddField("NOCODE", "Без кода", null, "НК");
             AddField("PL", "Площадь", 0, "");
             AddField("GR#12", "Таксация", 0, "");
+            AddField("TIP", null, 12, "Тип");
             AddValue(10, 1, "С", "Сосна");
             AddValue(10, 2, "Е", "Ель");
             AddValue(10, 1, "Х", "Повтор");
@@ -81,7 +82,10 @@ namespace Pelrovio.Tests
             Assert.Equal(-1, _decoder.FieldCodeByName("NOCODE"));
             Assert.False(_decoder.FieldIsCoded("PL"));
             Assert.Equal("Площадь", _decoder.FieldTextByName("PL"));
-            Assert.Equal(string.Empty, _decoder.FieldShortTextByName("PL"));
+            Assert.Equal("PL", _decoder.FieldShortTextByName("PL"));
+            // A NULL text falls back to the name; the row still counts.
+            Assert.Equal("TIP", _decoder.FieldTextByName("TIP"));
+            Assert.Equal(12, _decoder.FieldCodeByName("TIP"));
             // On duplicates the first row wins.
             Assert.Equal(10, _decoder.FieldCodeByName("VMR"));
             Assert.Equal("Сосна", _decoder.TextByValue(10, 1));
@@ -164,7 +168,7 @@ namespace Pelrovio.Tests
             using (var command = new SQLiteCommand("INSERT INTO Fields VALUES (@name, @text, '', @code, @short)", _connection))
             {
                 command.Parameters.AddWithValue("@name", name);
-                command.Parameters.AddWithValue("@text", text);
+                command.Parameters.AddWithValue("@text", (object)text ?? DBNull.Value);
                 command.Parameters.AddWithValue("@code", (object)code ?? DBNull.Value);
                 command.Parameters.AddWithValue("@short", shortName);
                 command.ExecuteNonQuery();

@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using MapWinGIS;
 using Pelrovio.Core;
@@ -149,7 +151,18 @@ namespace Pelrovio.Tests
             Assert.Contains("<CurrentVersionDate>01.01.2025</CurrentVersionDate>", File.ReadAllText(PathHelper.GetSettingsPath()));
             Reload();
 
-            Assert.True(PelrovioSettings.Instance.IsFirstStartup);
+            // The version dates read the same on a system with month-first dates.
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = CultureInfo.GetCultureInfo("en-US");
+            try
+            {
+                Assert.True(PelrovioSettings.Instance.IsFirstStartup);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+
             Assert.Equal("24.11.2025", PelrovioSettings.Instance.CurrentVersionDate);
         }
 

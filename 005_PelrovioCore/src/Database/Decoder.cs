@@ -236,67 +236,68 @@ namespace Pelrovio.Core.Database
             using (var command = conn.CreateCommand())
             {
                 command.CommandText = "SELECT * FROM Fields";
-                // The reader is not disposed explicitly; it is tied to the disposed command.
-                var reader = command.ExecuteReader();
-                int readCount = 0;
-                while (reader.Read())
+                using (var reader = command.ExecuteReader())
                 {
-                    // Rows with a NULL code are skipped entirely, so their text and short name are
-                    // never recorded.
-                    if (reader.IsDBNull(FIELD_CODE))
+                    int readCount = 0;
+                    while (reader.Read())
                     {
-                        continue;
-                    }
-
-                    var fieldName = reader.GetString(FIELD_NAME).ToUpper();
-                    var fieldText = reader.GetString(FIELD_TEXT);
-                    var fieldCode = reader.GetInt32(FIELD_CODE);
-                    var fieldShort = reader.GetNotNullString(FIELD_SHORT);
-                    if (string.IsNullOrWhiteSpace(fieldName))
-                    {
-                        continue;
-                    }
-
-                    if (fieldName.Contains("#"))
-                    {
-                        try
+                        // Rows with a NULL code are skipped entirely, so their text and short name are
+                        // never recorded.
+                        if (reader.IsDBNull(FIELD_CODE))
                         {
-                            int groupIndex;
-                            // Takes the last two characters as the group index: "ABC#12" gives
-                            // group 12. If the name ends in "#5", "#5" fails to parse and the row
-                            // adds no group. The catch covers one-character names, where Substring
-                            // would throw.
-                            if (int.TryParse(fieldName.Substring(fieldName.Length - 2), out groupIndex))
+                            continue;
+                        }
+
+                        var fieldName = reader.GetString(FIELD_NAME).ToUpper();
+                        var fieldText = reader.IsDBNull(FIELD_TEXT) ? null : reader.GetString(FIELD_TEXT);
+                        var fieldCode = reader.GetInt32(FIELD_CODE);
+                        var fieldShort = reader.GetNotNullString(FIELD_SHORT);
+                        if (string.IsNullOrWhiteSpace(fieldName))
+                        {
+                            continue;
+                        }
+
+                        if (fieldName.Contains("#"))
+                        {
+                            try
                             {
-                                _groups[groupIndex] = fieldText;
+                                int groupIndex;
+                                // Takes the last two characters as the group index: "ABC#12" gives
+                                // group 12. If the name ends in "#5", "#5" fails to parse and the row
+                                // adds no group. The catch covers one-character names, where Substring
+                                // would throw.
+                                if (int.TryParse(fieldName.Substring(fieldName.Length - 2), out groupIndex))
+                                {
+                                    _groups[groupIndex] = fieldText;
+                                }
+                            }
+                            catch (Exception)
+                            {
                             }
                         }
-                        catch (Exception)
+
+                        // On duplicate names the first row wins for text, code and short name.
+                        if (!_fieldTextByName.ContainsKey(fieldName) && fieldText != null)
                         {
+                            _fieldTextByName[fieldName] = fieldText;
                         }
-                    }
 
-                    // On duplicate names the first row wins for text, code and short name.
-                    if (!_fieldTextByName.ContainsKey(fieldName) && fieldText != null)
-                    {
-                        _fieldTextByName[fieldName] = fieldText;
-                    }
+                        // A code of 0 means the field is not coded. FieldIsCoded is false for it and
+                        // it gets no value lookup.
+                        if (fieldCode != 0 && !_fieldDictByName.ContainsKey(fieldName))
+                        {
+                            _fieldDictByName[fieldName] = fieldCode;
+                        }
 
-                    // A code of 0 means the field is not coded. FieldIsCoded is false for it and
-                    // it gets no value lookup.
-                    if (fieldCode != 0 && !_fieldDictByName.ContainsKey(fieldName))
-                    {
-                        _fieldDictByName[fieldName] = fieldCode;
-                    }
+                        // A blank short name is left out, so FieldShortTextByName falls back to the
+                        // field name.
+                        if (!_fieldShortByName.ContainsKey(fieldName) && !string.IsNullOrWhiteSpace(fieldShort))
+                        {
+                            _fieldShortByName[fieldName] = fieldShort;
+                        }
 
-                    // GetNotNullString never returns null, so an empty short name is stored too
-                    // and hides the field name in FieldShortTextByName.
-                    if (!_fieldShortByName.ContainsKey(fieldName) && fieldShort != null)
-                    {
-                        _fieldShortByName[fieldName] = fieldShort;
+                        readCount++;
                     }
-
-                    readCount++;
                 }
             }
         }
@@ -306,53 +307,55 @@ namespace Pelrovio.Core.Database
             using (var command = conn.CreateCommand())
             {
                 command.CommandText = "SELECT * FROM Lookup";
-                var reader = command.ExecuteReader();
-                int readCount = 0;
-                while (reader.Read())
+                using (var reader = command.ExecuteReader())
                 {
-                    // Rows missing a field code or value code cannot be keyed and are skipped.
-                    if (reader.IsDBNull(VALUE_FIELD) || reader.IsDBNull(VALUE_CODE))
+                    int readCount = 0;
+                    while (reader.Read())
                     {
-                        continue;
+                        // Rows missing a field code or value code cannot be keyed and are skipped.
+                        if (reader.IsDBNull(VALUE_FIELD) || reader.IsDBNull(VALUE_CODE))
+                        {
+                            continue;
+                        }
+
+                        var code = reader.GetInt32(VALUE_FIELD);
+                        var text = reader.GetNotNullString(VALUE_TEXT);
+                        var val = reader.GetInt32(VALUE_CODE);
+                        var shortText = reader.GetNotNullString(VALUE_SHORT);
+
+                        // Full and short texts are kept separately. A blank one is left out of its
+                        // dictionary so that lookup falls back to the number.
+                        if (!string.IsNullOrWhiteSpace(text))
+                        {
+                            if (!_dictByCode.ContainsKey(code))
+                            {
+                                _dictByCode[code] = new Dictionary<int, string>();
+                            }
+
+                            var valueDict = _dictByCode[code];
+                            // For duplicate (code, value) pairs the first row wins.
+                            if (!valueDict.ContainsKey(val))
+                            {
+                                valueDict[val] = text;
+                            }
+                        }
+
+                        if (!string.IsNullOrWhiteSpace(shortText))
+                        {
+                            if (!_shortDictByCode.ContainsKey(code))
+                            {
+                                _shortDictByCode[code] = new Dictionary<int, string>();
+                            }
+
+                            var shortValueDict = _shortDictByCode[code];
+                            if (!shortValueDict.ContainsKey(val))
+                            {
+                                shortValueDict[val] = shortText;
+                            }
+                        }
+
+                        readCount++;
                     }
-
-                    var code = reader.GetInt32(VALUE_FIELD);
-                    var text = reader.GetNotNullString(VALUE_TEXT);
-                    var val = reader.GetInt32(VALUE_CODE);
-                    var shortText = reader.GetNotNullString(VALUE_SHORT);
-
-                    // Full and short texts are kept separately. A blank one is left out of its
-                    // dictionary so that lookup falls back to the number.
-                    if (!string.IsNullOrWhiteSpace(text))
-                    {
-                        if (!_dictByCode.ContainsKey(code))
-                        {
-                            _dictByCode[code] = new Dictionary<int, string>();
-                        }
-
-                        var valueDict = _dictByCode[code];
-                        // For duplicate (code, value) pairs the first row wins.
-                        if (!valueDict.ContainsKey(val))
-                        {
-                            valueDict[val] = text;
-                        }
-                    }
-
-                    if (!string.IsNullOrWhiteSpace(shortText))
-                    {
-                        if (!_shortDictByCode.ContainsKey(code))
-                        {
-                            _shortDictByCode[code] = new Dictionary<int, string>();
-                        }
-
-                        var shortValueDict = _shortDictByCode[code];
-                        if (!shortValueDict.ContainsKey(val))
-                        {
-                            shortValueDict[val] = shortText;
-                        }
-                    }
-
-                    readCount++;
                 }
             }
         }

@@ -639,7 +639,7 @@ namespace Pelrovio.Core.Extensions
 
             for (int shapefileIndex = map.NumLayers - 1; shapefileIndex >= 0; shapefileIndex--)
             {
-                int currentLayerHandle = map.get_LayerHandle(map.get_LayerPosition(shapefileIndex));
+                int currentLayerHandle = map.get_LayerHandle(shapefileIndex);
                 var extVisible = LayerVisible(map, currentLayerHandle);
                 if (extVisible)
                 {

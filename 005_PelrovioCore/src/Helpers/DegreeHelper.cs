@@ -73,12 +73,13 @@ namespace Pelrovio.Core.Helpers
                         if (format == AngleFormat.Minutes)
                         {
                             int minutes = (int)Math.Round(60 * angleCut, MidpointRounding.AwayFromZero);
-                            // Rounding can reach 60 minutes, which is carried into degrees.
-                            // Example: 10.9999 gives 59.994, rounded to 60, shown as 11° 00'.
-                            if (minutes == 60)
+                            // Rounding can reach 60 minutes (-60 for negative angles), which is
+                            // carried into degrees. Example: 10.9999 gives 59.994, rounded to 60,
+                            // shown as 11° 00'.
+                            if (Math.Abs(minutes) == 60)
                             {
+                                degrees += minutes / 60;
                                 minutes = 0;
-                                degrees += 1;
                             }
                             return string.Format("{0}° {1}'", degrees, minutes.ToString("D2"));
                         }
@@ -88,11 +89,25 @@ namespace Pelrovio.Core.Helpers
                         int min = (int)(60 * angleCut);
                         angleCut -= min / 60.0;
                         double seconds = angleCut * 3600;
-                        // Hundredths come from the fractional seconds rounded half up. The whole
-                        // seconds are then floored so the two parts do not overlap. The comma
-                        // separator is fixed and does not follow the culture.
+                        // Seconds are rounded to hundredths first, so 44.996 becomes 45.00. The
+                        // hundredths then come from the fractional part and the whole seconds are
+                        // floored so the two parts do not overlap. The comma separator is fixed
+                        // and does not follow the culture.
+                        seconds = (format == AngleFormat.SecondsWithDecimals) ? Math.Round(seconds, 2, MidpointRounding.AwayFromZero) : seconds;
                         string secondsPart = (format == AngleFormat.SecondsWithDecimals) ? ((int)(seconds % 1 * 100 + 0.5)).ToString("D2") : "";
                         seconds = (format == AngleFormat.SecondsWithDecimals) ? Math.Floor(seconds) : Math.Round(seconds);
+                        // Seconds rounded to a whole minute are carried into minutes, and minutes
+                        // into degrees.
+                        if (Math.Abs(seconds) == 60)
+                        {
+                            min += (int)seconds / 60;
+                            seconds = 0;
+                        }
+                        if (Math.Abs(min) == 60)
+                        {
+                            degrees += min / 60;
+                            min = 0;
+                        }
                         return string.IsNullOrEmpty(secondsPart) ?
                             string.Format("{0}° {1:D2}' {2:D2}\"{3}", degrees, min, (int)seconds, secondsPart) :
                             string.Format("{0}° {1:D2}' {2:D2},{3}\"", degrees, min, (int)seconds, secondsPart);

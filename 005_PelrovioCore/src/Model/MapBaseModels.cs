@@ -216,9 +216,10 @@ namespace Pelrovio.Core.Model
 
         public int AddShape(Shape shape)
         {
-            // Listeners are notified before the shape is actually added.
+            // Listeners are notified after the shape is added, so they see it.
+            int index = _shapefile.EditAddShape(shape);
             FireLayerChanged();
-            return _shapefile.EditAddShape(shape);
+            return index;
         }
 
         protected void FireLayerChanged()

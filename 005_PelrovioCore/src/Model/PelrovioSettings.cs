@@ -2,6 +2,7 @@ using Pelrovio.Core.Helpers;
 using Pelrovio.Utilities;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
@@ -37,6 +38,7 @@ namespace Pelrovio.Core.Model
         /// Актуальная версия приложения
         /// </summary>
         private const string ActualVersion = "24.11.2025";
+        private static readonly CultureInfo VersionCulture = CultureInfo.GetCultureInfo("ru-RU");
 
         #endregion
 
@@ -159,10 +161,10 @@ namespace Pelrovio.Core.Model
                         _settings.IsFirstStartup = true;
                     }
 
-                    // Both strings are parsed with the current culture; a stored date older than
-                    // ActualVersion marks the run as the first after an update, e.g. a saved value
-                    // "01.01.2025" against "24.11.2025".
-                    if (DateTime.Parse(_settings.CurrentVersionDate) < DateTime.Parse(ActualVersion))
+                    // Both strings are parsed as Russian dates, whatever the current culture; a
+                    // stored date older than ActualVersion marks the run as the first after an
+                    // update, e.g. a saved value "01.01.2025" against "24.11.2025".
+                    if (DateTime.Parse(_settings.CurrentVersionDate, VersionCulture) < DateTime.Parse(ActualVersion, VersionCulture))
                     {
                         _settings.IsFirstStartup = true;
                     }
