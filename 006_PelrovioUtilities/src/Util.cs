@@ -241,8 +241,7 @@ namespace Pelrovio.Utilities
             // Returns null for a null font. The caller owns and disposes the new Font.
             if (font != null && font.FontFamily != null)
             {
-                var scaled = new Font(font.FontFamily, font.Size * scaleFactor, font.Style);
-                return scaled;
+                return new Font(font.FontFamily, font.Size * scaleFactor, font.Style);
             }
 
             return null;

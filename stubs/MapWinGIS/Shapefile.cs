@@ -7,19 +7,7 @@ using NetTopologySuite.Geometries;
 
 namespace MapWinGIS
 {
-    /// <summary>
-    /// The shapefile members the models reach through a cast.
-    /// </summary>
-    public interface IShapefile
-    {
-        object get_CellValue(int FieldIndex, int ShapeIndex);
-
-        bool EditCellValue(int FieldIndex, int ShapeIndex, object newVal);
-
-        bool EditDeleteShape(int ShapeIndex);
-    }
-
-    public class Shapefile : IShapefile
+    public class Shapefile
     {
         private static readonly GeometryFactory Factory = new GeometryFactory();
 

@@ -151,10 +151,8 @@ namespace Pelrovio.Harvest.Helpers
 
 					if (subC == -1 || blck == -1) { return false; }
 
-					object v = sf.CellValue[blck, i];
-					block = (int)v;
-					v = sf.CellValue[subC, i];
-					subCompany = (int)v;
+					block = (int)sf.CellValue[blck, i];
+					subCompany = (int)sf.CellValue[subC, i];
 
 				}
 				int sc = subCompany;

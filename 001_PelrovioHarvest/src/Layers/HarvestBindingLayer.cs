@@ -64,8 +64,8 @@ namespace Pelrovio.Harvest.Layers
                 switch (binding.BindingType)
                 {
                     case HarvestUnitType.Units:
-                        parentShapefile = ((CustomLayerBase)HarvestLayers.Units).Shapefile;
-                        layerHandle = ((CustomLayerBase)HarvestLayers.Units).LayerHandle;
+                        parentShapefile = HarvestLayers.Units.Shapefile;
+                        layerHandle = HarvestLayers.Units.LayerHandle;
                         parentIndex = binding.GetParentUnit().ShapeIndex;
                         break;
                     case HarvestUnitType.Exclusions:

@@ -38,7 +38,7 @@ namespace Pelrovio.Harvest.Layers
             {
                 b.SelfRemove();
             }
-            ((IShapefile)_shapefile).EditDeleteShape(shapeIndex);
+            _shapefile.EditDeleteShape(shapeIndex);
         }
     }
 }

@@ -23,20 +23,20 @@ namespace Pelrovio.Harvest.Model
 
         public HarvestUnitType BindingType
         {
-            get => (HarvestUnitType)((MapWinGIS.IShapefile)_shapefile).get_CellValue(GetFieldIndex(FIELD_BINDING_TYPE), _index);
-            set => ((MapWinGIS.IShapefile)_shapefile).EditCellValue(GetFieldIndex(FIELD_BINDING_TYPE), _index, (int)value);
+            get => (HarvestUnitType)_shapefile.get_CellValue(GetFieldIndex(FIELD_BINDING_TYPE), _index);
+            set => _shapefile.EditCellValue(GetFieldIndex(FIELD_BINDING_TYPE), _index, (int)value);
         }
 
         public int ExclusionId
         {
-            get => (int)((MapWinGIS.IShapefile)_shapefile).get_CellValue(GetFieldIndex(FIELD_EXLUSION_ID), _index);
-            set => ((MapWinGIS.IShapefile)_shapefile).EditCellValue(GetFieldIndex(FIELD_EXLUSION_ID), _index, value);
+            get => (int)_shapefile.get_CellValue(GetFieldIndex(FIELD_EXLUSION_ID), _index);
+            set => _shapefile.EditCellValue(GetFieldIndex(FIELD_EXLUSION_ID), _index, value);
         }
 
         public int HarvestUnitId
         {
-            get => (int)((MapWinGIS.IShapefile)_shapefile).get_CellValue(GetFieldIndex(FIELD_HARVEST_UNITID), _index);
-            set => ((MapWinGIS.IShapefile)_shapefile).EditCellValue(GetFieldIndex(FIELD_HARVEST_UNITID), _index, value);
+            get => (int)_shapefile.get_CellValue(GetFieldIndex(FIELD_HARVEST_UNITID), _index);
+            set => _shapefile.EditCellValue(GetFieldIndex(FIELD_HARVEST_UNITID), _index, value);
         }
     }
 }

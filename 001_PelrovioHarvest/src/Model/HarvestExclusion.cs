@@ -19,25 +19,25 @@ namespace Pelrovio.Harvest.Model
         public int ExclusionId
         {
             // Reads field 0 as the id, so the id field must stay first.
-            get => (int)((MapWinGIS.IShapefile)_shapefile).get_CellValue(0, _index);
+            get => (int)_shapefile.get_CellValue(0, _index);
         }
 
         public int HarvestUnitId
         {
-            get => (int)((MapWinGIS.IShapefile)_shapefile).get_CellValue(GetFieldIndex(FIELD_HARVEST_UNITID), _index);
-            set => ((MapWinGIS.IShapefile)_shapefile).EditCellValue(GetFieldIndex(FIELD_HARVEST_UNITID), _index, value);
+            get => (int)_shapefile.get_CellValue(GetFieldIndex(FIELD_HARVEST_UNITID), _index);
+            set => _shapefile.EditCellValue(GetFieldIndex(FIELD_HARVEST_UNITID), _index, value);
         }
 
         public PolygonInput InputType
         {
-            get => (PolygonInput)((MapWinGIS.IShapefile)_shapefile).get_CellValue(GetFieldIndex(FIELD_INPUT_TYPE), _index);
-            set => ((MapWinGIS.IShapefile)_shapefile).EditCellValue(GetFieldIndex(FIELD_INPUT_TYPE), _index, (int)value);
+            get => (PolygonInput)_shapefile.get_CellValue(GetFieldIndex(FIELD_INPUT_TYPE), _index);
+            set => _shapefile.EditCellValue(GetFieldIndex(FIELD_INPUT_TYPE), _index, (int)value);
         }
 
         public double MagnetAngle
         {
-            get => (double)((MapWinGIS.IShapefile)_shapefile).get_CellValue(GetFieldIndex(FIELD_MAGNET_DEV), _index);
-            set => ((MapWinGIS.IShapefile)_shapefile).EditCellValue(GetFieldIndex(FIELD_MAGNET_DEV), _index, value);
+            get => (double)_shapefile.get_CellValue(GetFieldIndex(FIELD_MAGNET_DEV), _index);
+            set => _shapefile.EditCellValue(GetFieldIndex(FIELD_MAGNET_DEV), _index, value);
         }
 
         /// <summary>

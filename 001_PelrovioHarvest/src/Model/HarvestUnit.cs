@@ -15,58 +15,58 @@ namespace Pelrovio.Harvest.Model
 
         public int Block
         {
-            get => (int)((MapWinGIS.IShapefile)_shapefile).get_CellValue(GetFieldIndex(HarvestUnitField.Block), _index);
-            set => ((MapWinGIS.IShapefile)_shapefile).EditCellValue(GetFieldIndex(HarvestUnitField.Block), _index, value);
+            get => (int)_shapefile.get_CellValue(GetFieldIndex(HarvestUnitField.Block), _index);
+            set => _shapefile.EditCellValue(GetFieldIndex(HarvestUnitField.Block), _index, value);
         }
 
         public int Company
         {
-            get => (int)((MapWinGIS.IShapefile)_shapefile).get_CellValue(GetFieldIndex(HarvestUnitField.Company), _index);
-            set => ((MapWinGIS.IShapefile)_shapefile).EditCellValue(GetFieldIndex(HarvestUnitField.Company), _index, value);
+            get => (int)_shapefile.get_CellValue(GetFieldIndex(HarvestUnitField.Company), _index);
+            set => _shapefile.EditCellValue(GetFieldIndex(HarvestUnitField.Company), _index, value);
         }
 
         public DateTime CreationDate
         {
             // Dates are stored as text; an unparsable or empty value reads as default(DateTime).
             // The setter writes with the current culture, so parsing depends on the same culture.
-            get => DateTime.TryParse((string)((MapWinGIS.IShapefile)_shapefile).get_CellValue(GetFieldIndex(HarvestUnitField.CreationDate), _index), out DateTime v) ? v : default(DateTime);
-            set => ((MapWinGIS.IShapefile)_shapefile).EditCellValue(GetFieldIndex(HarvestUnitField.CreationDate), _index, value.ToString());
+            get => DateTime.TryParse((string)_shapefile.get_CellValue(GetFieldIndex(HarvestUnitField.CreationDate), _index), out DateTime v) ? v : default(DateTime);
+            set => _shapefile.EditCellValue(GetFieldIndex(HarvestUnitField.CreationDate), _index, value.ToString());
         }
 
         public DateTime DateCut
         {
-            get => DateTime.TryParse((string)((MapWinGIS.IShapefile)_shapefile).get_CellValue(GetFieldIndex(HarvestUnitField.CutDate), _index), out DateTime v) ? v : default(DateTime);
-            set => ((MapWinGIS.IShapefile)_shapefile).EditCellValue(GetFieldIndex(HarvestUnitField.CutDate), _index, value.ToString());
+            get => DateTime.TryParse((string)_shapefile.get_CellValue(GetFieldIndex(HarvestUnitField.CutDate), _index), out DateTime v) ? v : default(DateTime);
+            set => _shapefile.EditCellValue(GetFieldIndex(HarvestUnitField.CutDate), _index, value.ToString());
         }
 
         public PolygonInput InputType
         {
-            get => (PolygonInput)((MapWinGIS.IShapefile)_shapefile).get_CellValue(GetFieldIndex(HarvestUnitField.InputType), _index);
-            set => ((MapWinGIS.IShapefile)_shapefile).EditCellValue(GetFieldIndex(HarvestUnitField.InputType), _index, (int)value);
+            get => (PolygonInput)_shapefile.get_CellValue(GetFieldIndex(HarvestUnitField.InputType), _index);
+            set => _shapefile.EditCellValue(GetFieldIndex(HarvestUnitField.InputType), _index, (int)value);
         }
 
         public double MagnetAngle
         {
-            get => (double)((MapWinGIS.IShapefile)_shapefile).get_CellValue(GetFieldIndex(HarvestUnitField.MagnetAngle), _index);
-            set => ((MapWinGIS.IShapefile)_shapefile).EditCellValue(GetFieldIndex(HarvestUnitField.MagnetAngle), _index, value);
+            get => (double)_shapefile.get_CellValue(GetFieldIndex(HarvestUnitField.MagnetAngle), _index);
+            set => _shapefile.EditCellValue(GetFieldIndex(HarvestUnitField.MagnetAngle), _index, value);
         }
 
         public int SubCompany
         {
-            get => (int)((MapWinGIS.IShapefile)_shapefile).get_CellValue(GetFieldIndex(HarvestUnitField.SubCompany), _index);
-            set => ((MapWinGIS.IShapefile)_shapefile).EditCellValue(GetFieldIndex(HarvestUnitField.SubCompany), _index, value);
+            get => (int)_shapefile.get_CellValue(GetFieldIndex(HarvestUnitField.SubCompany), _index);
+            set => _shapefile.EditCellValue(GetFieldIndex(HarvestUnitField.SubCompany), _index, value);
         }
 
         public int UnitId
         {
             // Field 0 is taken as the id, so it must remain the first field.
-            get => (int)((MapWinGIS.IShapefile)_shapefile).get_CellValue(0, _index);
+            get => (int)_shapefile.get_CellValue(0, _index);
         }
 
         public int UnitNumber
         {
-            get => (int)((MapWinGIS.IShapefile)_shapefile).get_CellValue(GetFieldIndex(HarvestUnitField.UnitNumber), _index);
-            set => ((MapWinGIS.IShapefile)_shapefile).EditCellValue(GetFieldIndex(HarvestUnitField.UnitNumber), _index, value);
+            get => (int)_shapefile.get_CellValue(GetFieldIndex(HarvestUnitField.UnitNumber), _index);
+            set => _shapefile.EditCellValue(GetFieldIndex(HarvestUnitField.UnitNumber), _index, value);
         }
 
         /// <summary>

@@ -24,9 +24,9 @@ namespace Pelrovio.Harvest.Static
 
         public static void DisplayAllUnits()
         {
-            ShapefileHelper.ShowAllShapes(((CustomLayerBase)Units).Shapefile);
-            ShapefileHelper.ShowAllShapes(((CustomLayerBase)Bindings).Shapefile);
-            ShapefileHelper.ShowAllShapes(((CustomLayerBase)Exclusions).Shapefile);
+            ShapefileHelper.ShowAllShapes(Units.Shapefile);
+            ShapefileHelper.ShowAllShapes(Bindings.Shapefile);
+            ShapefileHelper.ShowAllShapes(Exclusions.Shapefile);
         }
 
         /// <summary>
@@ -34,17 +34,17 @@ namespace Pelrovio.Harvest.Static
         /// </summary>
         public static void DisplaySingleUnit(HarvestUnit unit)
         {
-            ShapefileHelper.ShowShapes(((CustomLayerBase)Units).Shapefile, new List<int> { unit.ShapeIndex });
+            ShapefileHelper.ShowShapes(Units.Shapefile, new List<int> { unit.ShapeIndex });
 
             var selectedBindings = unit.GetBindings()
                 .Select(b => b.ShapeIndex)
                 .ToList();
-            ShapefileHelper.ShowShapes(((CustomLayerBase)Bindings).Shapefile, selectedBindings);
+            ShapefileHelper.ShowShapes(Bindings.Shapefile, selectedBindings);
 
             var selectedExclusions = unit.GetExclusions()
                 .Select(b => b.ShapeIndex)
                 .ToList();
-            ShapefileHelper.ShowShapes(((CustomLayerBase)Exclusions).Shapefile, selectedExclusions);
+            ShapefileHelper.ShowShapes(Exclusions.Shapefile, selectedExclusions);
         }
 
         public static void Init(IHarvestLayers layers)

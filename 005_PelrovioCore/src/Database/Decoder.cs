@@ -238,7 +238,6 @@ namespace Pelrovio.Core.Database
                 command.CommandText = "SELECT * FROM Fields";
                 using (var reader = command.ExecuteReader())
                 {
-                    int readCount = 0;
                     while (reader.Read())
                     {
                         // Rows with a NULL code are skipped entirely, so their text and short name are
@@ -295,8 +294,6 @@ namespace Pelrovio.Core.Database
                         {
                             _fieldShortByName[fieldName] = fieldShort;
                         }
-
-                        readCount++;
                     }
                 }
             }
@@ -309,7 +306,6 @@ namespace Pelrovio.Core.Database
                 command.CommandText = "SELECT * FROM Lookup";
                 using (var reader = command.ExecuteReader())
                 {
-                    int readCount = 0;
                     while (reader.Read())
                     {
                         // Rows missing a field code or value code cannot be keyed and are skipped.
@@ -353,8 +349,6 @@ namespace Pelrovio.Core.Database
                                 shortValueDict[val] = shortText;
                             }
                         }
-
-                        readCount++;
                     }
                 }
             }

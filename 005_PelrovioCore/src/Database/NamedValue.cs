@@ -117,14 +117,14 @@ namespace Pelrovio.Core.Database
 
         public void SetValue(int value)
         {
-            _isNull = false;;
+            _isNull = false;
             _intValue = value;
             _fractional = false;
         }
 
         public void SetValue(double value)
         {
-            _isNull = false;;
+            _isNull = false;
             _floatValue = value;
             _fractional = true;
         }

@@ -53,7 +53,7 @@ namespace Pelrovio.Core.Extensions
             Shapefile sf = new Shapefile();
             sf.CreateNew("", ShpfileType.SHP_POLYGON);
             var shp = Helpers.ShapefileHelper.BoundsToShape(ext);
-            var result = sf.EditAddShape(shp);
+            sf.EditAddShape(shp);
             var utils = Globals.Utils;
             // Drawing options are set after the layer is added and then redrawn so they appear.
             // The caller owns the returned handle and must remove the layer.
@@ -210,7 +210,6 @@ namespace Pelrovio.Core.Extensions
             for (int i = 0; i < map.NumLayers; i++)
             {
                 int handle = map.get_LayerHandle(i);
-                var sName = map.get_LayerName(handle);
                 Shapefile sf = map.get_Shapefile(handle);
                 if (sf != null)
                 {

@@ -148,10 +148,6 @@ namespace Pelrovio.Core.Helpers
 
         public static bool ParseDegree(string s, out double degrees)
         {
-            degrees = 0;
-
-            int index = s.IndexOf("'");
-
             return ParseDegree(s, true, out degrees);
         }
 

@@ -283,7 +283,7 @@ namespace Pelrovio.Core.Model
             {
                 // In the SE and NW quadrants the bearing is measured back from the next axis, e.g.
                 // 300° gives 360 − 300 = 60.
-                dAngle = (double)(((revcnt + 1) * 90) - dAngle);
+                dAngle = ((revcnt + 1) * 90) - dAngle;
             }
             rumb.Angle = dAngle;
             switch ((int)revcnt)

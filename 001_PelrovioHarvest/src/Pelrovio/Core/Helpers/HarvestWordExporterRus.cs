@@ -211,8 +211,7 @@ namespace Pelrovio.Core.Helpers
                 {
                     // Используем Missing.Value для обязательного параметра
                     object missing = System.Reflection.Missing.Value;
-                    Rows rows = table.Rows;
-                    return rows.Add(ref missing);
+                    return table.Rows.Add(ref missing);
                 }
             }
         }
