@@ -46,7 +46,7 @@ namespace Pelrovio.Harvest.Helpers
 		{
 			// Null when the layer is missing, any field is missing, or any cell cannot be cast to
 			// int.
-			var sf = map.ShapefileByLayerName("Выдела");
+			var sf = map.ShapefileByLayerName(Core.Constants.LAYER_FOREST_UNITS);
 			if (sf == null) { return null; }
 
 			int subC = sf.Table.FieldIndexByName[HarvestUnit.FieldNameByType(HarvestUnitField.SubCompany)];
@@ -84,7 +84,7 @@ namespace Pelrovio.Harvest.Helpers
 			subCompany = -1;
 			block = -1;
 			try {
-				var sf = map.ShapefileByLayerName("Выдела");
+				var sf = map.ShapefileByLayerName(Core.Constants.LAYER_FOREST_UNITS);
 				if (sf != null) {
 					int subC = sf.Table.FieldIndexByName[Database.StandField.FieldNameByType(Database.StandFieldType.SubCompany)];
 					int blck = sf.Table.FieldIndexByName[Database.StandField.FieldNameByType(Database.StandFieldType.Block)];
@@ -259,19 +259,19 @@ namespace Pelrovio.Harvest.Helpers
 			for (int i = 0; i < map.NumLayers; ++i) {
 				int h = map.get_LayerHandle(i);
 				// Layer name is compared case-insensitively.
-				if (map.get_LayerName(h).ToLower() == "Неэксплуатационные участки".ToLower()) {
+				if (map.get_LayerName(h).ToLower() == Core.Constants.LAYER_HARVEST_EXCLUSION.ToLower()) {
 					Shapefile sf = map.get_Shapefile(h);
 					if (sf == null) { continue; }
-					if (sf.FieldByName["MagnSkl"] == null) {
-						int fieldInd = ShapefileHelper.AddDoubleField(sf, "MagnSkl");
+					if (sf.FieldByName[HarvestExclusion.FIELD_MAGNET_DEV] == null) {
+						int fieldInd = ShapefileHelper.AddDoubleField(sf, HarvestExclusion.FIELD_MAGNET_DEV);
 						for (int j = 0; j < sf.NumShapes; ++j) {
 							// Existing shapes get 0, which FormatMagnetDeviation shows as not set.
 							sf.EditCellValue(fieldInd, j, 0.0);
 						}
 						stateChanged = true;
 					}
-					if (sf.FieldByName["InputTyp"] == null) {
-						int fieldInd = ShapefileHelper.AddIntegerField(sf, "InputTyp");
+					if (sf.FieldByName[HarvestExclusion.FIELD_INPUT_TYPE] == null) {
+						int fieldInd = ShapefileHelper.AddIntegerField(sf, HarvestExclusion.FIELD_INPUT_TYPE);
 						for (int j = 0; j < sf.NumShapes; ++j) {
 							// Existing shapes get input type 1 so old data reads with a defined
 							// input type.

@@ -310,7 +310,7 @@ namespace Pelrovio.Core.Extensions
                 }
 
                 // The layer with this fixed name is always left out, matched case-insensitively.
-                if (map.get_LayerName(handle).ToLower() == "выдела")
+                if (map.get_LayerName(handle).ToLower() == Constants.LAYER_FOREST_UNITS.ToLower())
                 {
                     continue;
                 }

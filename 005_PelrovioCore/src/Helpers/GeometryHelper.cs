@@ -1,6 +1,7 @@
 using System;
 using MapWinGIS;
 using Pelrovio.Core.Model;
+using Pelrovio.Utilities;
 
 namespace Pelrovio.Core.Helpers
 {
@@ -133,7 +134,7 @@ namespace Pelrovio.Core.Helpers
         private static double GetPointAngle(double x, double y)
         {
             // A y within the tolerance counts as zero, which avoids dividing by it.
-            if (Math.Abs(y) > 0.00000000010000000133514320)
+            if (Math.Abs(y) > Util.FLOAT_TOLERANCE)
             {
                 double a1 = Math.Atan(x / y);
                 if (y < 0)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Pelrovio.Core.Extensions;
 using MapWinGIS;
+using Pelrovio.Utilities;
 
 namespace Pelrovio.Core.Helpers
 {
@@ -134,8 +135,8 @@ namespace Pelrovio.Core.Helpers
 
             // The ring is closed only when the first and last points differ by more than the
             // tolerance, so an already closed line is not doubled.
-            if (Math.Abs(result.get_Point(0).x - result.get_Point(result.NumPoints-1).x) > 0.00000000010000000133514320
-                || Math.Abs(result.get_Point(0).y - result.get_Point(result.NumPoints - 1).y) > 0.00000000010000000133514320)
+            if (Math.Abs(result.get_Point(0).x - result.get_Point(result.NumPoints-1).x) > Util.FLOAT_TOLERANCE
+                || Math.Abs(result.get_Point(0).y - result.get_Point(result.NumPoints - 1).y) > Util.FLOAT_TOLERANCE)
             {
                 var p = result.get_Point(0);
                 result.AddPoint(p.x, p.y);
