@@ -94,7 +94,7 @@ namespace Pelrovio.ThemeMaps
             /// </summary>
             public Groups(AxMapWinGIS.AxMap map, ThemeMap themeMap)
             {
-                var tmap = themeMap.ThemeMapQueries;
+                var queries = themeMap.ThemeMapQueries;
                 var shp = map.get_Shapefile(themeMap.LayerHandle);
                 object s = null;
                 int[] selectedShapes = null;
@@ -106,19 +106,19 @@ namespace Pelrovio.ThemeMaps
                     selectedShapes = s as int[];
                 }
 
-                for (int i = 0; i < tmap.Count; i++)
+                for (int i = 0; i < queries.Count; i++)
                 {
                     if (selectedShapes != null )
                     {
                         // found stays true when no shape of the rule lies in view; such rules are
                         // skipped.
                         bool found = true;
-                        for (int j = 0; j < tmap[i].Shapes.Length; j++)
+                        for (int j = 0; j < queries[i].Shapes.Length; j++)
                         {
                             
-                            if (selectedShapes.Contains(tmap[i].Shapes[j]))
+                            if (selectedShapes.Contains(queries[i].Shapes[j]))
                             {
-                                ThemeMapQueries.Add(tmap[i]);
+                                ThemeMapQueries.Add(queries[i]);
                                 found = false;
                                 break;
                             }
@@ -128,29 +128,29 @@ namespace Pelrovio.ThemeMaps
                     }
                     else
                     {
-                        ThemeMapQueries.Add(tmap[i]);
+                        ThemeMapQueries.Add(queries[i]);
                     }
-                    var qqqStrings = tmap[i].SplitQuery;
+                    var ruleParts = queries[i].SplitQuery;
                     // Each rule opens a fresh last entry in every existing group, so its text and
                     // colours never run into the previous rule's entry.
                     ForEach(gr => gr.Values.Add(new GroupValues()));
-                    foreach (string rule in qqqStrings)
+                    foreach (string rule in ruleParts)
                     {
                         // IndexOf finds the first occurrence, so a part repeated earlier in Query
                         // is located at that earlier position.
-                        int startIndex = tmap[i].Query.IndexOf(rule);
+                        int startIndex = queries[i].Query.IndexOf(rule);
                         int endIndex = startIndex + rule.Length;
                         string groupName = string.Empty;
                         GroupValues values = new GroupValues();
                         #region Retrieving values
                         List<string> strcommandList = new List<string>();
-                        foreach (var k in tmap[i].CommandList)
+                        foreach (var k in queries[i].CommandList)
                         {
                             // CommandList keys are start offsets into Query and values are token
                             // lengths; only tokens starting inside this part are taken.
                             if (k.Key >= startIndex && k.Key < endIndex)
                             {
-                                strcommandList.Add(tmap[i].Query.Substring(k.Key, k.Value));
+                                strcommandList.Add(queries[i].Query.Substring(k.Key, k.Value));
                             }
                         }
                         for (int j = 0; j < strcommandList.Count; j++)
@@ -183,36 +183,36 @@ namespace Pelrovio.ThemeMaps
                         }
                         #endregion
 
-                        var grr = Find(x => x.Name == groupName);
-                        if (grr == null)
+                        var group = Find(x => x.Name == groupName);
+                        if (group == null)
                         {
-                            grr = new Group { Name = groupName };
-                            Add(grr);
+                            group = new Group { Name = groupName };
+                            Add(group);
                             // A group created here missed the per-rule ForEach, so it gets its own
                             // empty last entry.
-                            grr.Values.Add(new GroupValues());
+                            group.Values.Add(new GroupValues());
                         }
-                        var val = grr.Values.Last();
+                        var val = group.Values.Last();
                         // The first part starts with a space and later parts of the same group
                         // join with " И ", e.g. " >5" then " >5 И <9".
-                        string groupValText = $"{grr.Values.Last().Text}{(string.IsNullOrEmpty(val.Text) ? " " : " И ")}{values.Text}";
+                        string groupValText = $"{group.Values.Last().Text}{(string.IsNullOrEmpty(val.Text) ? " " : " И ")}{values.Text}";
                         val.Text = groupValText;
                         // A border colour is added only together with a new fill colour, so the
                         // two lists stay index-aligned.
-                        if (!val.FillColors.Contains(tmap[i].FillColor))
+                        if (!val.FillColors.Contains(queries[i].FillColor))
                         {
-                            val.FillColors.Add(tmap[i].FillColor);
-                            val.BorderColors.Add(tmap[i].BorderColor);
+                            val.FillColors.Add(queries[i].FillColor);
+                            val.BorderColors.Add(queries[i].BorderColor);
                         }
                         // Find returns the first entry with this text; if that is an earlier
                         // entry, this rule's colours move to it and the last entry is dropped, so
                         // identical conditions share one legend line.
-                        var valInL = grr.Values.Find(v => v.Text == groupValText);
+                        var valInL = group.Values.Find(v => v.Text == groupValText);
                         if (valInL != null && valInL != val)
                         {
                             valInL.FillColors.AddRange(val.FillColors);
                             valInL.BorderColors.AddRange(val.BorderColors);
-                            grr.Values.RemoveAt(grr.Values.Count - 1);
+                            group.Values.RemoveAt(group.Values.Count - 1);
                         }
                     }
                 }

@@ -78,14 +78,14 @@ namespace Pelrovio.ThemeMaps
                 }
                 #endregion
                 #region IndexPropertyNameListParsing
-                var reports = razdel[3].Split('|');
+                var properties = razdel[3].Split('|');
                 tmq.IndexPropertyNameList = new SortedDictionary<int, string>();
-                foreach (var report in reports)
+                foreach (var property in properties)
                 {
-                    if (!string.IsNullOrEmpty(report))
+                    if (!string.IsNullOrEmpty(property))
                     {
-                        var reportr = report.Split('-');
-                        tmq.IndexPropertyNameList.Add(int.Parse(reportr[0]), reportr[1]);
+                        var pair = property.Split('-');
+                        tmq.IndexPropertyNameList.Add(int.Parse(pair[0]), pair[1]);
                     }
                 }
                 #endregion
@@ -101,12 +101,12 @@ namespace Pelrovio.ThemeMaps
         {
             get
             {
-                string[] qqqString = Regex.Split(Query, " И ");
+                string[] parts = Regex.Split(Query, " И ");
                 // Above four distinct fields the query is kept as one part, the same cutoff at
                 // which Type becomes Complex.
                 if (UniqFields.Count > 4)
                     return new string[] { Query };
-                return qqqString;
+                return parts;
             }
         }
         private HashSet<string> UniqFields
@@ -114,8 +114,8 @@ namespace Pelrovio.ThemeMaps
             get
             {
                 HashSet<string> uniqFields = new HashSet<string>();
-                string[] qq = Regex.Split(Query, " И ");
-                foreach (var fl in qq)
+                string[] parts = Regex.Split(Query, " И ");
+                foreach (var fl in parts)
                 {
                     // The length also covers the closing bracket, so "[A]>5" yields "A]"; every
                     // comparison uses this same form.

@@ -695,13 +695,13 @@ namespace Pelrovio.Core.Extensions
 
                 // try labels first
                 sf.GetClosestVertex(x, y, 500.0, out int shpIndex, out int vertexIndex, out double dist);
-                var out1 = sf.Labels.get_Label(shpIndex, 0);
+                var label = sf.Labels.get_Label(shpIndex, 0);
 
-                if (out1 != null && !acrossLayers) // if across layers - labels are not picked
+                if (label != null && !acrossLayers) // if across layers - labels are not picked
                 {
                     double xLeft = 0, yBottom = 0, xRight = 0, yTop = 0;
-                    map.PixelToProj(out1.ScreenExtents.xMin, out1.ScreenExtents.yMin, ref xLeft, ref yBottom);
-                    map.PixelToProj(out1.ScreenExtents.xMax, out1.ScreenExtents.yMax, ref xRight, ref yTop);
+                    map.PixelToProj(label.ScreenExtents.xMin, label.ScreenExtents.yMin, ref xLeft, ref yBottom);
+                    map.PixelToProj(label.ScreenExtents.xMax, label.ScreenExtents.yMax, ref xRight, ref yTop);
 
                     bounds.SetBounds(xLeft, yBottom, 0.0, xRight, yTop, 0.0);
                     // If a label exists but the click falls outside its box, result stays null and

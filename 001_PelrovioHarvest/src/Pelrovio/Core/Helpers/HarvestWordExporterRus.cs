@@ -76,7 +76,7 @@ namespace Pelrovio.Core.Helpers
                 doc.ActiveWindow.View.Type = WdViewType.wdPrintView;
                 word.ScreenUpdating = false;
 
-                AddTest(doc, "Тестовый шаблон" + Environment.NewLine + "Формируется по эксплуатационной площади, с округлением градусов до 0,1 градуса");
+                AddHeaderText(doc, "Тестовый шаблон" + Environment.NewLine + "Формируется по эксплуатационной площади, с округлением градусов до 0,1 градуса");
                 ShowUnitInfo(doc, unit, unitKey);
 
                 var binding = unit.GetBinding();
@@ -116,7 +116,7 @@ namespace Pelrovio.Core.Helpers
             }
         }
 
-        private void AddTest(Document doc, string text)
+        private void AddHeaderText(Document doc, string text)
         {
             var header = doc.Sections[1].Headers[WdHeaderFooterIndex.wdHeaderFooterPrimary];
             header.Range.Text = text;
