@@ -1,6 +1,6 @@
 // Stand-in for Microsoft Excel's interop (Excel is a host program that cannot run here): a workbook
 // of one sheet kept in memory, whose SaveAs writes the used range as UTF-8 text, one line a row,
-// cells separated by tabs. Workbooks and Range are declared in 005's own Excel.cs.
+// cells separated by tabs. Workbooks and Range are declared in PelrovioCore's own Excel.cs.
 using System;
 using System.Collections;
 using System.Collections.Generic;

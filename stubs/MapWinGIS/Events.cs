@@ -1,5 +1,5 @@
 // Stand-in for the MapWinGIS component: the event interfaces and handler delegates of its interop,
-// which the sinks and the event provider in 003_MapWinGIS/src implement and call.
+// which the sinks and the event provider in MapWinGIS/src implement and call.
 using System.Runtime.InteropServices;
 
 namespace MapWinGIS
